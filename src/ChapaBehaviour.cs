@@ -42,7 +42,7 @@ public class ChapaBehaviour : MonoBehaviour
         {
             // Vertical velocity is kept from the current state, so only the horizontal direction
             // comes from the drag.
-            rigidBody.velocity = new Vector3(movement.x, rigidBody.velocity.y, movement.y) * speed * Time.deltaTime;
+            rigidBody.velocity = new Vector3(movement.x * speed * Time.deltaTime, rigidBody.velocity.y, movement.y * speed * Time.deltaTime);
             speed = 0;
         }
     }

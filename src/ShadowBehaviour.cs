@@ -44,4 +44,10 @@ public class ShadowBehaviour : MonoBehaviour
         Destroy(transform.gameObject);
     }
 
+    // The material instance that renderer.material made is not destroyed with the mark.
+    private void OnDestroy()
+    {
+        Destroy(renderer.material);
+    }
+
 }

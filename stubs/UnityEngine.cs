@@ -92,7 +92,7 @@ namespace UnityEngine
         public float r, g, b, a;
     }
 
-    public class Material
+    public class Material : Object
     {
         public Color color = new Color { r = 1, g = 1, b = 1, a = 1 };
     }
@@ -134,8 +134,11 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            GameObject go = (GameObject)obj;
-            GameObject.scene.Remove(go);
+            if (!(obj is GameObject go) || !GameObject.scene.Remove(go))
+            {
+                return;
+            }
+            go.components.ForEach(c => c.Send("OnDestroy"));
             go.transform.SetParent(null);
         }
 
