@@ -44,7 +44,8 @@ public class ShadowBehaviour : MonoBehaviour
         Destroy(transform.gameObject);
     }
 
-    // The material instance that renderer.material made is not destroyed with the mark.
+    // The engine does not destroy the material instance that renderer.material made, so it is freed
+    // here with the mark.
     private void OnDestroy()
     {
         Destroy(renderer.material);
