@@ -5,12 +5,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Object = UnityEngine.Object;
+using static Host;
 
 new GameObject("Terrain").AddComponent<Collider>();
-GameObject shadow = new GameObject("Shadow");
-shadow.AddComponent<Renderer>();
-shadow.AddComponent<ShadowBehaviour>();
-Resources.Add("Shadow", shadow);
+AddShadowPrefab();
 
 BallBehaviour ball = Piece<BallBehaviour>("Ball");
 RestartPositions restart = new GameObject("Restart").AddComponent<RestartPositions>();
@@ -72,22 +70,36 @@ foreach (Transform rope in Enumerable.Range(0, 3).Select(net.transform.GetChild)
 LineRenderer[] lines = Enumerable.Range(0, mesh.transform.childCount).Select(j => mesh.transform.GetChild(j).GetComponent<LineRenderer>()).ToArray();
 Console.WriteLine($"4. net: {lines.Length} lines: " + string.Join(" / ", lines.Select(l => string.Join(" ", Enumerable.Range(0, l.positionCount).Select(l.GetPosition)))));
 
-static T Piece<T>(string name) where T : MonoBehaviour, new()
-{
-    GameObject go = new GameObject(name);
-    Rigidbody body = go.AddComponent<Rigidbody>();
-    go.AddComponent<Collider>();
-    T behaviour = go.AddComponent<T>();
-    typeof(T).GetField("rigidBody").SetValue(behaviour, body);
-    return behaviour;
-}
+static int Marks() => Object.FindObjectsOfType<ShadowBehaviour>().Length;
 
-static void Frames(int count)
+// The host's helpers, which the tests use too.
+public static class Host
 {
-    for (int i = 0; i < count; i++)
+    // The trail mark prefab that the ball and the caps load by name.
+    public static void AddShadowPrefab()
     {
-        Engine.Frame(0.02f);
+        GameObject shadow = new GameObject("Shadow");
+        shadow.AddComponent<Renderer>();
+        shadow.AddComponent<ShadowBehaviour>();
+        Resources.Add("Shadow", shadow);
+    }
+
+    public static T Piece<T>(string name, Vector3 velocity = default) where T : MonoBehaviour, new()
+    {
+        GameObject go = new GameObject(name);
+        Rigidbody body = go.AddComponent<Rigidbody>();
+        body.velocity = velocity;
+        go.AddComponent<Collider>();
+        T behaviour = go.AddComponent<T>();
+        typeof(T).GetField("rigidBody").SetValue(behaviour, body);
+        return behaviour;
+    }
+
+    public static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            Engine.Frame(0.02f);
+        }
     }
 }
-
-static int Marks() => Object.FindObjectsOfType<ShadowBehaviour>().Length;

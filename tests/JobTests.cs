@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Host;
 
 // One test a job: objects are built as a scene holds them and frames run as the engine runs them.
 public class JobTests
@@ -10,29 +11,7 @@ public class JobTests
     public JobTests()
     {
         Array.ForEach(Object.FindObjectsOfType<Transform>(), t => Object.Destroy(t.gameObject));
-        GameObject shadow = new GameObject("Shadow");
-        shadow.AddComponent<Renderer>();
-        shadow.AddComponent<ShadowBehaviour>();
-        Resources.Add("Shadow", shadow);
-    }
-
-    static T Piece<T>(string name, Vector3 velocity) where T : MonoBehaviour, new()
-    {
-        GameObject go = new GameObject(name);
-        Rigidbody body = go.AddComponent<Rigidbody>();
-        body.velocity = velocity;
-        go.AddComponent<Collider>();
-        T behaviour = go.AddComponent<T>();
-        typeof(T).GetField("rigidBody").SetValue(behaviour, body);
-        return behaviour;
-    }
-
-    static void Frames(int count)
-    {
-        for (int i = 0; i < count; i++)
-        {
-            Engine.Frame(0.02f);
-        }
+        AddShadowPrefab();
     }
 
     static ShadowBehaviour[] Marks() => Object.FindObjectsOfType<ShadowBehaviour>();
