@@ -19,13 +19,13 @@ public class BallBehaviour : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        float maginitude = Vector3.Magnitude(this.rigidBody.velocity);
+        float magnitude = Vector3.Magnitude(this.rigidBody.velocity);
         // The push is opposite the velocity and scales with the excess; at 8 units/s it is 2, so
         // the cap is pulled back gradually rather than clamped.
-        if (maginitude > maximumSpeed)
+        if (magnitude > maximumSpeed)
         {
-            float mag = maginitude - maximumSpeed;
-            Vector3 directionVector = this.rigidBody.velocity.normalized * mag;
+            float excess = magnitude - maximumSpeed;
+            Vector3 directionVector = this.rigidBody.velocity.normalized * excess;
             this.rigidBody.AddForce(-directionVector);
         }
 

@@ -18,7 +18,7 @@ public class Rope : MonoBehaviour
         Vector3 dis = to - from;
         // totalNodes must be at least 2 or the spacing divides by zero; 5 nodes over length 8
         // gives spacing 2.
-        float d = dis.magnitude / (totalNodes - 1);
+        float spacing = dis.magnitude / (totalNodes - 1);
         dis = dis.normalized;
         GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation;
         // A lone child is the first node: it is fixed in place and owns the line renderer.
@@ -38,7 +38,7 @@ public class Rope : MonoBehaviour
         {
             Transform clone = Instantiate(transform, transform.position, Quaternion.identity);
             clone.SetParent(transform.parent);
-            clone.position = clone.position + d * dis;
+            clone.position = clone.position + spacing * dis;
             // Each clone is hinged to the node that made it, forming a chain.
             clone.GetComponent<HingeJoint>().connectedBody = GetComponent<Rigidbody>();
             clone.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
