@@ -83,7 +83,7 @@ public class ChapaBehaviour : MonoBehaviour
         {
             // Speed is 0.6 times drag pixels per second; 300 pixels in 0.1 s gives 1800, capped to
             // 1000.
-            speed = 0.6f*Vector2.Distance((Vector2)Input.mousePosition, movementStart) / time;
+            speed = 0.6f*Vector2.Distance(Input.mousePosition, movementStart) / time;
             if(speed > 1000)
             {
                 speed = 1000;
