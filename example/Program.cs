@@ -48,7 +48,7 @@ Input.mousePosition = new Vector3(400, 100, 0);
 p11.gameObject.SendMessage("OnMouseUp");
 float speed = p11.speed;
 Frames(1);
-Console.WriteLine($"2. flick P11: speed {speed}, then velocity {p11.rigidBody.velocity}, marks {Marks()}");
+Console.WriteLine($"2. flick P11: speed {speed}, then velocity {p11.rigidBody.velocity}, marks {Marks().Length}");
 
 ball.rigidBody.velocity = new Vector3(8, 0, 0);
 p11.gameObject.SendMessage("OnCollisionEnter", new Collision(ball.GetComponent<Collider>()));
@@ -57,11 +57,11 @@ Console.Write("3. P11 hits the ball: ball speed");
 for (int i = 0; i < 4; i++)
 {
     Frames(25);
-    Console.Write($" {ball.rigidBody.velocity.magnitude:F2} ({Marks()} marks)");
+    Console.Write($" {ball.rigidBody.velocity.magnitude:F2} ({Marks().Length} marks)");
 }
 restart.OnPointerDown(new PointerEventData());
 Frames(60);
-Console.WriteLine($"; restart, 60 frames later: {Marks()} marks");
+Console.WriteLine($"; restart, 60 frames later: {Marks().Length} marks");
 
 foreach (Transform rope in Enumerable.Range(0, 3).Select(net.transform.GetChild))
 {
@@ -69,8 +69,6 @@ foreach (Transform rope in Enumerable.Range(0, 3).Select(net.transform.GetChild)
 }
 LineRenderer[] lines = Enumerable.Range(0, mesh.transform.childCount).Select(j => mesh.transform.GetChild(j).GetComponent<LineRenderer>()).ToArray();
 Console.WriteLine($"4. net: {lines.Length} lines: " + string.Join(" / ", lines.Select(l => string.Join(" ", Enumerable.Range(0, l.positionCount).Select(l.GetPosition)))));
-
-static int Marks() => Object.FindObjectsOfType<ShadowBehaviour>().Length;
 
 // The host's helpers, which the tests use too.
 public static class Host
@@ -94,6 +92,9 @@ public static class Host
         typeof(T).GetField("rigidBody").SetValue(behaviour, body);
         return behaviour;
     }
+
+    // The trail marks now in the scene.
+    public static ShadowBehaviour[] Marks() => Object.FindObjectsOfType<ShadowBehaviour>();
 
     public static void Frames(int count)
     {

@@ -14,8 +14,6 @@ public class JobTests
         AddShadowPrefab();
     }
 
-    static ShadowBehaviour[] Marks() => Object.FindObjectsOfType<ShadowBehaviour>();
-
     static float Alpha(Component mark) => mark.GetComponent<Renderer>().material.color.a;
 
     [Fact]
